@@ -47,6 +47,8 @@ public class InAppPurchaseController : MonoBehaviour {
 			// listener. When the manager is already initialised this whole block is skipped and
 			// the connect handler never runs.
 			UM_InAppPurchaseManager.OnBillingConnectFinishedAction += OnBillingConnectFinishedAction;
+			IOSInAppPurchaseManager.OnTransactionComplete += OnTransactionComplete;
+			IOSInAppPurchaseManager.OnRestoreComplete += OnRestoreComplete;
 			SA_Singleton<UM_InAppPurchaseManager>.instance.Init();
 		}
 	}

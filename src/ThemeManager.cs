@@ -187,3 +187,5 @@ public class ThemeManager : MonoBehaviour {
 	public void SaveDataTheme () {
 	}
 }
+
+namespace VelnoLia.TunnelRush.Theme { }

@@ -137,7 +137,7 @@ namespace VelnoLia.TunnelRush {
 		void FixedUpdate() {
 			if (crashed) return;
 
-			if (GameManager.CurrentState == GameState.PAUSED) return;
+			if (GameManager.CurrentState == GameManager.GameState.Paused) return;
 
 			// Ramps linearly to 1 over accelTime seconds. Starting from the 0.5 set by Reset with
 			// accelTime 5, that takes 2.5 s.
