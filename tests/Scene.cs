@@ -28,12 +28,13 @@ public abstract class Scene : IDisposable {
 	protected static GameManager Game { get { return GameManager.Instance; } }
 	protected static PlayerControl Player { get { return GameManager.Player; } }
 
-	// Quits the app if it runs, and starts it again: Awake, Start and a second of frames
+	// Starts the app: Awake, Start and a second of frames
 	protected void Launch() {
 		TunnelScene.Build();
 		Do("wait 1");
 	}
 
+	// Quits the app and starts it again
 	protected void Relaunch() {
 		Do("quit");
 		Launch();

@@ -11,6 +11,7 @@ namespace UnityEngine {
 
 	public class Material : Object {
 		public Texture2D mainTexture;
+		internal Renderer owner;		// The renderer that made this copy for itself
 
 		public Material() { }
 		public Material(Material source) { name = source.name; mainTexture = source.mainTexture; }
@@ -18,19 +19,17 @@ namespace UnityEngine {
 
 	public class Mesh : Object {
 		public Bounds bounds;
+		internal MeshFilter owner;		// The filter that made this copy for itself
 	}
 
 	public class MeshFilter : Component {
 		public Mesh sharedMesh;
-		private bool ownMesh;
 
-		// The first read gives this object its own copy
+		// The first read gives this object its own copy; a copy of the object shares it until it reads its own
 		public Mesh mesh {
 			get {
-				if (!ownMesh) {
-					sharedMesh = new Mesh { name = sharedMesh.name + " (Instance)", bounds = sharedMesh.bounds };
-					ownMesh = true;
-				}
+				if (sharedMesh.owner != this)
+					sharedMesh = new Mesh { name = sharedMesh.name + " (Instance)", bounds = sharedMesh.bounds, owner = this };
 				return sharedMesh;
 			}
 		}
@@ -38,15 +37,12 @@ namespace UnityEngine {
 
 	public class Renderer : Component {
 		public Material sharedMaterial;
-		private bool ownMaterial;
 
-		// The first read gives this renderer its own copy
+		// The first read gives this renderer its own copy; a copy of the object shares it until it reads its own
 		public Material material {
 			get {
-				if (!ownMaterial) {
-					sharedMaterial = new Material(sharedMaterial);
-					ownMaterial = true;
-				}
+				if (sharedMaterial.owner != this)
+					sharedMaterial = new Material(sharedMaterial) { owner = this };
 				return sharedMaterial;
 			}
 		}

@@ -52,10 +52,12 @@ namespace UnityEngine {
 			Time.deltaTime = delta * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Time.unscaledTime += delta;
-			foreach (MonoBehaviour b in Behaviours()) Start(b);
+			// A component made during this frame starts and updates from the next one
+			MonoBehaviour[] all = Behaviours().ToArray();
+			foreach (MonoBehaviour b in all) Start(b);
 			if (Time.timeScale > 0)
-				foreach (MonoBehaviour b in Behaviours()) Call(b, "FixedUpdate", null);
-			foreach (MonoBehaviour b in Behaviours()) Call(b, "Update", null);
+				foreach (MonoBehaviour b in all) Call(b, "FixedUpdate", null);
+			foreach (MonoBehaviour b in all) Call(b, "Update", null);
 			foreach (Pending p in invokes.Where(p => p.due <= Time.time).ToArray()) {
 				invokes.Remove(p);
 				if (p.target) Call(p.target, p.method, null);

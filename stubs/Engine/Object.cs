@@ -84,11 +84,7 @@ namespace UnityEngine {
 		}
 
 		public static Object FindObjectOfType(Type type) {
-			foreach (GameObject go in GameObject.all.ToArray())
-				if (go.activeInHierarchy)
-					foreach (Component c in go.components)
-						if (type.IsInstanceOfType(c)) return c;
-			return null;
+			return Array.Find(FindObjectsOfType<Component>(), type.IsInstanceOfType);
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object {
