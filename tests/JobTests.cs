@@ -127,9 +127,14 @@ public class JobTests : Scene {
 
 	[Fact]
 	public void ExitingSettingsAppliesTheTogglesToTheTunnelAndTheSkylight() {
+		LevelSection[] sections = ThemeManager.instance.levels;
+		// An obstacle material with no texture of its own is left as it is
+		sections[0].blocks[1].transform.GetChild(1).GetComponent<Renderer>().sharedMaterial.mainTexture = null;
 		Do("send GameManager GoSettingMenu", "wait 1", "toggle Classic1",
 			"send SettingMenu TabSkylightClick", "toggle Sky2", "send SettingMenu ExitSetting", "wait 1");
-		Assert.Equal(new[] { "Classic0", "Classic0", "Classic2" }, Array.ConvertAll(ThemeManager.instance.levels, l => l.overrrideTunnelTexture.name));
+		Assert.Equal(new[] { "Classic0", "Classic0", "Classic2" }, Array.ConvertAll(sections, l => l.overrrideTunnelTexture.name));
+		// The newest child of each section is its rebuilt pool, holding every block
+		Assert.Equal(new[] { 4, 2, 2 }, Array.ConvertAll(sections, l => l.transform.GetChild(l.transform.childCount - 1).childCount));
 		Assert.Equal("Sky2", RenderSettings.skybox.name);
 		Assert.Equal(new[] { true, false, true }, Game.IndexThemeStatusGM[0]);
 		Assert.Equal("MainMenu", Screens());

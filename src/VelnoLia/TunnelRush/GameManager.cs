@@ -297,6 +297,7 @@ namespace VelnoLia.TunnelRush
                 // With no record yet, brokenRecord starts true so the first ever run never shows
                 // "NEW RECORD".
                 if (targetDistance == 0f) brokenRecord = true;
+                CurrentCredit = 0;
                 levelManager.StartGame();
                 state = GameState.Playing;
                 SoundManager.PlayMusic("GameLoop");
@@ -549,12 +550,13 @@ namespace VelnoLia.TunnelRush
             // check trial
             CheckDone1timeTrial();
 
-            // The credits earned this run are shown and added to the running total that SaveData
-            // persists.
+            // The credits earned this run are shown, and the part that a game over before a revive
+            // has not already paid is added to the running total that SaveData persists.
+            int paidThisRun = CurrentCredit;
             CurrentCredit = GetCreditRewardWhenGameOver();
             Debug.Log("CurrentCredit: " + CurrentCredit);
 
-            CreditRewardsGM += CurrentCredit;
+            CreditRewardsGM += CurrentCredit - paidThisRun;
 
             if (isVR)
             {

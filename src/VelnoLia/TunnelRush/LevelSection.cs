@@ -120,8 +120,8 @@ namespace VelnoLia.TunnelRush {
 				if (overrrideTunnelTexture != null) {
 					newMats[i] = meshFilters[i].GetComponent<Renderer>().material;
 					// Only materials whose texture is named Grid are retextured. Others keep their
-					// own texture.
-					if (newMats[i].mainTexture.name == defaultTunnelTextureName)
+					// own texture, or none.
+					if (newMats[i].mainTexture != null && newMats[i].mainTexture.name == defaultTunnelTextureName)
 						newMats[i].mainTexture = overrrideTunnelTexture;
 				}
 			}
