@@ -22,7 +22,7 @@ public class InAppPurchaseController : MonoBehaviour {
 	public static InAppPurchaseController Instance() {
 		if(!_instance) {
 			//For future, if this class is used in scene, it doesnt need to use LoadScene
-			_instance = FindObjectOfType(typeof(InAppPurchaseController)) as InAppPurchaseController;
+			_instance = FindObjectOfType<InAppPurchaseController>();
 			if(!_instance) {
 				GameObject iAPControllerGO = new GameObject("InAppPurchaseController");
 				iAPControllerGO.AddComponent<InAppPurchaseController>();
@@ -72,8 +72,8 @@ public class InAppPurchaseController : MonoBehaviour {
 	/// </summary>
 	public void BuyGoProButtonClick () {
 		if(SA_Singleton<UM_InAppPurchaseManager>.instance.IsProductPurchased(IAP_GO_PRO)) {
-			MobileNativeMessage msg = new MobileNativeMessage("Purchases Restored", 
-			                                                  "Your previously purchased products have been restored.");
+			new MobileNativeMessage("Purchases Restored", 
+			                        "Your previously purchased products have been restored.");
 		} else {
 			UM_InAppPurchaseManager.OnPurchaseFlowFinishedAction += OnPurchaseFlowFinishedAction;
 			SA_Singleton<UM_InAppPurchaseManager>.instance.Purchase(IAP_GO_PRO);
@@ -82,8 +82,8 @@ public class InAppPurchaseController : MonoBehaviour {
 
 	public void BuyNoAdsButtonClick () {
 		if(SA_Singleton<UM_InAppPurchaseManager>.instance.IsProductPurchased(IAP_NO_ADS)) {
-			MobileNativeMessage msg = new MobileNativeMessage("Purchases Restored", 
-			                                                  "Your previously purchased products have been restored.");
+			new MobileNativeMessage("Purchases Restored", 
+			                        "Your previously purchased products have been restored.");
 		} else {
 			UM_InAppPurchaseManager.OnPurchaseFlowFinishedAction += OnPurchaseFlowFinishedAction;
 			SA_Singleton<UM_InAppPurchaseManager>.instance.Purchase(IAP_NO_ADS);
@@ -92,8 +92,8 @@ public class InAppPurchaseController : MonoBehaviour {
  
 	public void BuySkylightButtonClick () {
 		if(SA_Singleton<UM_InAppPurchaseManager>.instance.IsProductPurchased(IAP_SKYLIGHT)) {
-			MobileNativeMessage msg = new MobileNativeMessage("Purchases Restored", 
-			                                                  "Your previously purchased products have been restored.");
+			new MobileNativeMessage("Purchases Restored", 
+			                        "Your previously purchased products have been restored.");
 		} else {
 			UM_InAppPurchaseManager.OnPurchaseFlowFinishedAction += OnPurchaseFlowFinishedAction;
 			SA_Singleton<UM_InAppPurchaseManager>.instance.Purchase(IAP_SKYLIGHT);
@@ -102,8 +102,8 @@ public class InAppPurchaseController : MonoBehaviour {
 
 	public void BuyTheme1ButtonClick () {
 		if(SA_Singleton<UM_InAppPurchaseManager>.instance.IsProductPurchased(IAP_THEME1)) {
-			MobileNativeMessage msg = new MobileNativeMessage("Purchases Restored", 
-			                                                  "Your previously purchased products have been restored.");
+			new MobileNativeMessage("Purchases Restored", 
+			                        "Your previously purchased products have been restored.");
 		} else {
 			UM_InAppPurchaseManager.OnPurchaseFlowFinishedAction += OnPurchaseFlowFinishedAction;
 			SA_Singleton<UM_InAppPurchaseManager>.instance.Purchase(IAP_THEME1);
@@ -112,8 +112,8 @@ public class InAppPurchaseController : MonoBehaviour {
 
 	public void BuyTheme2ButtonClick () {
 		if(SA_Singleton<UM_InAppPurchaseManager>.instance.IsProductPurchased(IAP_THEME2)) {
-			MobileNativeMessage msg = new MobileNativeMessage("Purchases Restored", 
-			                                                  "Your previously purchased products have been restored.");
+			new MobileNativeMessage("Purchases Restored", 
+			                        "Your previously purchased products have been restored.");
 		} else {
 			UM_InAppPurchaseManager.OnPurchaseFlowFinishedAction += OnPurchaseFlowFinishedAction;
 			SA_Singleton<UM_InAppPurchaseManager>.instance.Purchase(IAP_THEME2);
@@ -160,15 +160,15 @@ public class InAppPurchaseController : MonoBehaviour {
 			}
 
 			if(isHasPurchased) {
-				MobileNativeMessage msg = new MobileNativeMessage("Purchases Restored", 
-				                                                  "Your previously purchased products have been restored.");
+				new MobileNativeMessage("Purchases Restored", 
+				                        "Your previously purchased products have been restored.");
 			} else {
-				MobileNativeMessage msg = new MobileNativeMessage("Failed", 
-				                                                  "There are no items available to restore at this time.");
+				new MobileNativeMessage("Failed", 
+				                        "There are no items available to restore at this time.");
 			}
 		} else {
-			MobileNativeMessage msg = new MobileNativeMessage("Connection Error!", 
-			                                                  "Please check your internet connection and try again.");
+			new MobileNativeMessage("Connection Error!", 
+			                        "Please check your internet connection and try again.");
 		}
 	}
 
@@ -180,8 +180,8 @@ public class InAppPurchaseController : MonoBehaviour {
 	void OnPurchaseFlowFinishedAction(UM_PurchaseResult result) {
 		if(result.isSuccess) {
 			Debug.Log("Product " + result.product.id + " purchase Success");
-			MobileNativeMessage msg = new MobileNativeMessage("Thank you!", 
-			                                                  "Product " + result.product.id + " purchase Success");
+			new MobileNativeMessage("Thank you!", 
+			                        "Product " + result.product.id + " purchase Success");
 			// Ids outside the five constants show the thank-you message but grant nothing.
 			if(result.product.id.Equals(IAP_GO_PRO)) {
 				GameManager.Instance.ActiveUpgradePro();
@@ -196,8 +196,8 @@ public class InAppPurchaseController : MonoBehaviour {
 			}
 		} else {
 			Debug.Log("Product " + result.product.id + " purchase Failed");
-			MobileNativeMessage msg = new MobileNativeMessage("Fail!", 
-			                                                  "Product " + result.product.id + " purchase Failed");
+			new MobileNativeMessage("Fail!", 
+			                        "Product " + result.product.id + " purchase Failed");
 		}
 		// Detached after every result, success or failure, so one subscription serves exactly one
 		// purchase flow.

@@ -83,10 +83,6 @@ namespace UnityEngine {
 			return found.Length > 0 ? found[0] : null;
 		}
 
-		public static Object FindObjectOfType(Type type) {
-			return Array.Find(FindObjectsOfType<Component>(), type.IsInstanceOfType);
-		}
-
 		public static T[] FindObjectsOfType<T>() where T : Object {
 			var found = new List<T>();
 			foreach (GameObject go in GameObject.all.ToArray())
