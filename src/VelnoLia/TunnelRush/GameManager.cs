@@ -79,7 +79,7 @@ namespace VelnoLia.TunnelRush
         private int timeTrial = 5;
 
         string sharecontent;
-        char mychar = '#';
+        char hashtagChar = '#';
         public Texture2D image;
 
 
@@ -382,17 +382,17 @@ namespace VelnoLia.TunnelRush
                         // RewardButtons[0] must hold an Image and [1] a Text. Both take the
                         // Image's colour, with alpha 1 when a rewarded ad is ready and 0.3 when it
                         // isn't.
-                        Color tempColor4 = RewardButtons[0].GetComponent<Image>().color;
-                        tempColor4.a = 1f;
-                        RewardButtons[0].GetComponent<Image>().color = tempColor4;
-                        RewardButtons[1].GetComponent<Text>().color = tempColor4;
+                        Color tempColor = RewardButtons[0].GetComponent<Image>().color;
+                        tempColor.a = 1f;
+                        RewardButtons[0].GetComponent<Image>().color = tempColor;
+                        RewardButtons[1].GetComponent<Text>().color = tempColor;
                     }
                     else
                     {
-                        Color tempColor4 = RewardButtons[0].GetComponent<Image>().color;
-                        tempColor4.a = 0.3f;
-                        RewardButtons[0].GetComponent<Image>().color = tempColor4;
-                        RewardButtons[1].GetComponent<Text>().color = tempColor4;
+                        Color tempColor = RewardButtons[0].GetComponent<Image>().color;
+                        tempColor.a = 0.3f;
+                        RewardButtons[0].GetComponent<Image>().color = tempColor;
+                        RewardButtons[1].GetComponent<Text>().color = tempColor;
                     }
                 }
                 else if (!isPro)
@@ -410,10 +410,10 @@ namespace VelnoLia.TunnelRush
                             UpgradeProWhenGOV.SetActive(false);
                             RewardUnityAdsGOV.SetActive(true);
 
-                            Color tempColor4 = RewardButtons[0].GetComponent<Image>().color;
-                            tempColor4.a = 1f;
-                            RewardButtons[0].GetComponent<Image>().color = tempColor4;
-                            RewardButtons[1].GetComponent<Text>().color = tempColor4;
+                            Color tempColor = RewardButtons[0].GetComponent<Image>().color;
+                            tempColor.a = 1f;
+                            RewardButtons[0].GetComponent<Image>().color = tempColor;
+                            RewardButtons[1].GetComponent<Text>().color = tempColor;
                         }
                         else
                         {
@@ -429,17 +429,17 @@ namespace VelnoLia.TunnelRush
                         UpgradeProWhenGOV.SetActive(false);
                         RewardUnityAdsGOV.SetActive(true);
 
-                        Color tempColor4 = RewardButtons[0].GetComponent<Image>().color;
-                        tempColor4.a = 1f;
-                        RewardButtons[0].GetComponent<Image>().color = tempColor4;
-                        RewardButtons[1].GetComponent<Text>().color = tempColor4;
+                        Color tempColor = RewardButtons[0].GetComponent<Image>().color;
+                        tempColor.a = 1f;
+                        RewardButtons[0].GetComponent<Image>().color = tempColor;
+                        RewardButtons[1].GetComponent<Text>().color = tempColor;
                     }
                     else
                     {
-                        Color tempColor4 = RewardButtons[0].GetComponent<Image>().color;
-                        tempColor4.a = 0.3f;
-                        RewardButtons[0].GetComponent<Image>().color = tempColor4;
-                        RewardButtons[1].GetComponent<Text>().color = tempColor4;
+                        Color tempColor = RewardButtons[0].GetComponent<Image>().color;
+                        tempColor.a = 0.3f;
+                        RewardButtons[0].GetComponent<Image>().color = tempColor;
+                        RewardButtons[1].GetComponent<Text>().color = tempColor;
                     }
                 }
             }
@@ -620,7 +620,7 @@ namespace VelnoLia.TunnelRush
                 }
             }
 
-            float percentRemain = (float)numberOfRemainPart / (float)kmStep;
+            float percentRemain = (float)numberOfRemainPart / kmStep;
             // The cast to int truncates, so a partial step pays nothing until it is worth at least
             // one credit.
             totalCredit += (int)((numberOfChestPart + 1) * creditStepPerKM * percentRemain);
@@ -776,10 +776,10 @@ namespace VelnoLia.TunnelRush
             player.isInvincible = true;
 
             // Auto-click buttons are deactivated before the menu returns.
-            var array = FindObjectsOfType<AutoClickButton>();
-            for (int i = 0; i < array.Length; i++)
+            var autoClickButtons = FindObjectsOfType<AutoClickButton>();
+            for (int i = 0; i < autoClickButtons.Length; i++)
             {
-                array[i].DeActive();
+                autoClickButtons[i].DeActive();
             }
 
             CancelInvoke();
@@ -925,7 +925,7 @@ namespace VelnoLia.TunnelRush
                 isTwitterShare = true;
 
                 // The '#' char is concatenated in to build the hashtags.
-                sharecontent = "Feeling hypnotized with this VR game, so extraordinary theme. Great! " + mychar + "VR " + mychar + "VRGames " + mychar + "VRTunnelRace";
+                sharecontent = "Feeling hypnotized with this VR game, so extraordinary theme. Great! " + hashtagChar + "VR " + hashtagChar + "VRGames " + hashtagChar + "VRTunnelRace";
                 UM_ShareUtility.TwitterShare(sharecontent, image);
 
                 numberTrialTheme1 += timeTrial;
